@@ -54,7 +54,7 @@ namespace Telrivio.Addins
 
         public Microsoft.Office.Core.CommandBarControl AddControl(object owner, int position)
 		{
-            return this.DTECommand.AddControl(owner, position);
+            return (Microsoft.Office.Core.CommandBarControl)this.DTECommand.AddControl(owner, position);
 		}
 
 		public abstract void Execute();

@@ -2,6 +2,7 @@ using System;
 using System.Resources;
 using System.IO;
 using System.Threading;
+using Thread = System.Threading.Thread;
 
 using EnvDTE;
 using VELVOTEC.Utils.WebDownload;

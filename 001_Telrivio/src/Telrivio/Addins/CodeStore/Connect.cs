@@ -23,7 +23,7 @@ namespace Telrivio.Addins.CodeStore
 	{
 		internal _DTE applicationObject;
 		internal AddIn addInInstance;
-		private Command command = null;
+		private EnvDTE.Command command = null;
 		private Object[] contextGUIDS = null;
 		private int enabledFlags = (int)(vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled);
 		private Engine.Engine engine = null;
@@ -104,7 +104,7 @@ namespace Telrivio.Addins.CodeStore
 				if (connectMode == ext_ConnectMode.ext_cm_UISetup)
 				{
 					Commands commands = applicationObject.Commands;
-					_CommandBars commandBars = applicationObject.CommandBars;
+					_CommandBars commandBars = (_CommandBars)applicationObject.CommandBars;
 					Microsoft.Office.Core.CommandBar toolsCB = commandBars["Tools"];
 					try
 					{

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 using System.Threading;
+using Thread = System.Threading.Thread;
 
 using EnvDTE;
 using VELVOTEC.Utils.WebDownload;

@@ -137,7 +137,7 @@ namespace Telrivio.Addins.CodeStore.Engine
 				wd.WebProxy = this.webProxy;
 			}
 			// create progress form
-			FormProgress downloadProgess = new FormProgress();
+			UserInterface.FormProgress downloadProgess = new UserInterface.FormProgress();
 			// set url / local path information
 			downloadProgess.DownloadUrl = url;
 			downloadProgess.LocalPath = destination;

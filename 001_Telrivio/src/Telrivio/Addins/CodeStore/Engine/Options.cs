@@ -150,15 +150,8 @@ namespace Telrivio.Addins.CodeStore.Engine
 			// get code base path
 			string path = string.Empty;
 			path = this.GetType().Assembly.CodeBase;
-			// lowercase it
-			path = path.ToLower();
-			// there isn't a function for just replacing the first occurrence of a pattern string
-			path = Regex.Replace(path, "file:///", "");
-			// replace slashes with back slashes
-			path = Regex.Replace(path, "/", "\\");
-			// remove assembly name from path
-			path = Regex.Replace(path, "codestore.dll", "");
-			// do not append back slash
+			// the local folder of the code base, rooted and in its own case, with a back slash
+			path = Path.GetDirectoryName(new Uri(path).LocalPath) + "\\";
 			return(path);
 		}
 

@@ -423,11 +423,9 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			string path = string.Empty;
 			path = this.GetType().Assembly.CodeBase;
 			path = path.ToLower();
-			path = Regex.Replace(path, "file:///", "");
-			path = Regex.Replace(path, "/", "\\");
-			// Removing the file name leaves the folder with its trailing backslash. The value is
-			// lower-cased at this point, so the pattern only has to match lower case.
-			path = Regex.Replace(path, "codestore.dll", "");
+			// The folder with a trailing backslash, as Options.GetAddInPath gives it, lower-cased
+			// to compare with the lower-cased text box.
+			path = System.IO.Path.GetDirectoryName(new Uri(path).LocalPath) + "\\";
 			return path;
 		}
 

@@ -1,0 +1,47 @@
+// Stand-in for the third-party Furty.Windows.Forms.CollapsibleSplitter control, which no package
+// serves: a splitter that hides and shows ControlToHide when clicked.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Furty.Windows.Forms
+{
+	public class CollapsibleSplitter : Splitter
+	{
+		public enum VisualStyles
+		{
+			Standard,
+			Office2003
+		}
+
+		public Control ControlToHide;
+		public bool ExpandParentForm;
+		public Form ParentForm;
+
+		private VisualStyles visualStyle;
+
+		public VisualStyles VisualStyle
+		{
+			get { return visualStyle; }
+			set { visualStyle = value; Invalidate(); }
+		}
+
+		protected override void OnClick(EventArgs e)
+		{
+			base.OnClick(e);
+			if (ControlToHide != null)
+				ControlToHide.Visible = !ControlToHide.Visible;
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			Color grip = visualStyle == VisualStyles.Office2003 ? Color.FromArgb(56, 71, 92) : SystemColors.ControlDark;
+			using (Brush brush = new SolidBrush(grip))
+			{
+				for (int y = Height / 2 - 20; y < Height / 2 + 20; y += 4)
+					e.Graphics.FillRectangle(brush, Width / 2 - 1, y, 2, 2);
+			}
+		}
+	}
+}
