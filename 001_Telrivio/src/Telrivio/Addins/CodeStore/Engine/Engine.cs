@@ -116,7 +116,9 @@ namespace Telrivio.Addins.CodeStore.Engine
 			{
 				// try and delete the local .xml in case it
 				// exists.  Each time we get the most recent
-				// .xml... So delete the old one.
+				// .xml... So delete the old one.  Mono's
+				// File.Delete does not throw for a missing folder, so make sure it is there.
+				Directory.CreateDirectory(this.options.LocalPath);
 				File.Delete(destination);
 			}
 			catch (System.Exception ex)
@@ -351,6 +353,13 @@ namespace Telrivio.Addins.CodeStore.Engine
 		/// <param name="e">by design</param>
 		private void DownloadComplete(object sender , Telrivio.Net.DownloadEventArgs e)
 		{
+			// Mono's Windows Forms hangs building the project dialog off the UI thread, so
+			// the rest runs on the thread of the Code Store window.
+			if(this.formCodeStore.InvokeRequired)
+			{
+				this.formCodeStore.Invoke(new Telrivio.Net.DownloadCompleteEventHandler(this.DownloadComplete), new object[] {sender , e});
+				return;
+			}
 			System.Threading.Monitor.Enter(this.downloadLock);
 			// update UI
 			this.formCodeStore.UpdateProgress(this.downloadCount , e);

@@ -534,6 +534,8 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 		private System.Windows.Forms.Button buttonSelect;
 		private System.Windows.Forms.ImageList imageListTree;
 		private System.ComponentModel.IContainer components;
+		// Mono's TreeView forgets its SelectedNode when the closed dialog's handle goes.
+		private TreeNode selectedNode;
 		#endregion
 		
 		
@@ -583,8 +585,8 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			{
 				// Index counts among siblings, so a project's position under the solution node is
 				// 0-based. Adding 1 matches EnvDTE's 1-based collections: the second project
-				// (Index 1) gives 2. SelectedNode must not be null here.
-				return treeViewProjects.SelectedNode.Index + 1;
+				// (Index 1) gives 2. Select must have been pressed on a project.
+				return selectedNode.Index + 1;
 			}
 		}
 		#endregion
@@ -667,7 +669,7 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 
 		private void buttonSelect_Click(object sender, System.EventArgs e)
 		{
-			if(treeViewProjects.SelectedNode == null || treeViewProjects.SelectedNode.Index == SOLUTION)
+			if(treeViewProjects.SelectedNode == null || treeViewProjects.SelectedNode.Parent == null)
 			{
 				MessageBox.Show("You must select one of the projects in the solution to continue.", "Code Store", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				// Clearing the result keeps the dialog open so the user can pick again.
@@ -675,6 +677,7 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			}
 			else
 			{
+				selectedNode = treeViewProjects.SelectedNode;
 				DialogResult = DialogResult.OK;
 				Close();
 			}
