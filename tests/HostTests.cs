@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Reflection;
 using Microsoft.Office.Core;
 using VisualStudio;
@@ -11,41 +9,42 @@ namespace CodeStore.Tests
 	[Collection("IDE")]
 	public class HostTests
 	{
-		internal static MainWindow Start(params string[] projects)
+		private static int Controls(Ide ide, string caption)
 		{
-			Ide.StatePath = Path.Combine(Path.GetTempPath(), "codestore-tests", Guid.NewGuid().ToString("N"), "state.txt");
-			MainWindow window = new MainWindow(projects);
-			window.Connect(typeof(Telrivio.Addins.CodeStore.Connect).Assembly.Location);
-			return window;
+			int count = 0;
+			foreach (CommandBarControl control in ((CommandBars)ide.CommandBars)["Tools"].Controls)
+				count += control.Caption == caption ? 1 : 0;
+			return count;
 		}
 
 		[Fact]
 		public void LoadingAddsTheCommandTheToolboxTabAndTheToolsControl()
 		{
-			MainWindow window = Start();
-			Assert.NotNull(window.Ide.FindCommand("Telrivio.Addins.CodeStore.Connect.CodeStore"));
-			CommandBar tools = ((CommandBars)window.Ide.CommandBars)["Tools"];
-			Assert.Equal("Code Store", tools.Controls[1].Caption);
-			Assert.Equal("Telrivio.Addins.CodeStore.Connect.CodeStore", tools.Controls[1].Parameter);
+			using (Harness ide = new Harness(null))
+			{
+				Assert.NotNull(ide.Window.Ide.FindCommand(Harness.CommandName));
+				CommandBar tools = ((CommandBars)ide.Window.Ide.CommandBars)["Tools"];
+				Assert.Equal(new[] { "Code Store", Harness.CommandName }, new[] { tools.Controls[1].Caption, tools.Controls[1].Parameter });
+				Assert.Equal(new[] { "Toolbox tab added: Code Store" }, ide.Printed("Toolbox tab"));
 
-			// a second start reuses the command and leaves one control
-			MainWindow again = new MainWindow(new string[0]);
-			again.Connect(typeof(Telrivio.Addins.CodeStore.Connect).Assembly.Location);
-			int controls = 0;
-			foreach (CommandBarControl control in ((CommandBars)again.Ide.CommandBars)["Tools"].Controls)
-				controls += control.Caption == "Code Store" ? 1 : 0;
-			Assert.Equal(1, controls);
-			Assert.Single(again.Ide.commands);
+				// a second start reuses the command and leaves one control
+				MainWindow again = new MainWindow(new string[0]);
+				again.Connect(typeof(Telrivio.Addins.CodeStore.Connect).Assembly.Location);
+				Assert.Equal(1, Controls(again.Ide, "Code Store"));
+				Assert.Single(again.Ide.commands);
+			}
 		}
 
 		[Fact]
 		public void UninstallDeletesTheCommandAndItsControl()
 		{
-			Start();
-			Assembly.Load("Uninstall").GetType("Telrivio.Addins.CodeStore.Uninstall").GetMethod("Main").Invoke(null, null);
-			Ide ide = new Ide(new string[0]);
-			Assert.Null(ide.FindCommand("Telrivio.Addins.CodeStore.Connect.CodeStore"));
-			Assert.Equal("Options...", ((CommandBars)ide.CommandBars)["Tools"].Controls[1].Caption);
+			using (new Harness(null))
+			{
+				Assembly.Load("Uninstall").GetType("Telrivio.Addins.CodeStore.Uninstall").GetMethod("Main").Invoke(null, null);
+				Ide ide = new Ide(new string[0]);
+				Assert.Null(ide.FindCommand(Harness.CommandName));
+				Assert.Equal(0, Controls(ide, "Code Store"));
+			}
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace Telrivio.Net
 		public Stream responseStream = null;
 		public DownloadProgressEventHandler downloadProgress = null;
 		public int bytesSoFar = 0;
-		public int totalBytes = 0;
+		public int totalBytes = -1;
 		public string url = string.Empty;
 
 		private const int BUFFER_SIZE = 1024;

@@ -271,6 +271,8 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 
 		private void ShowProgress()
 		{
+			// Mono does not anchor a hidden list, so it takes the bounds of the one it replaces.
+			this.listViewProgress.Bounds = this.listViewComponents.Bounds;
 			this.listViewProgress.Visible = true;
 			this.listViewComponents.Visible = false;
 			this.buttonBack.Enabled = true;
