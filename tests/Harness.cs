@@ -14,7 +14,7 @@ namespace CodeStore.Tests
 	internal class Harness : IDisposable
 	{
 		internal const string CommandName = "Telrivio.Addins.CodeStore.Connect.CodeStore";
-		internal static readonly string AddInFolder = Path.GetDirectoryName(typeof(Telrivio.Addins.CodeStore.Connect).Assembly.Location);
+		internal static readonly string AddInFolder = Path.GetDirectoryName(new Uri(typeof(Telrivio.Addins.CodeStore.Connect).Assembly.CodeBase).LocalPath);
 		internal static readonly string OptionsFile = Path.Combine(AddInFolder, "codestore.options");
 
 		internal readonly string Folder = Path.Combine(Path.GetTempPath(), "codestore-tests", Guid.NewGuid().ToString("N"));

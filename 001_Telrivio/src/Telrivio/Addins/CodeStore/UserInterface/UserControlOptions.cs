@@ -405,8 +405,9 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			string errors = string.Empty;
 
 			// Errors are collected from every nested control because the text boxes sit inside
-			// group boxes and panels. Any non-empty error text counts as a failure.
-			foreach (Control control in this.Controls)
+			// group boxes and panels. Any non-empty error text counts as a failure. Mono's
+			// GetError adds an icon control to the parent, so each level is walked as it was.
+			foreach (Control control in new System.Collections.ArrayList(this.Controls))
 			{
 				errors += errorProvider.GetError(control);
 				this.HasErrors(control, ref errors);
@@ -436,7 +437,7 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 		{
             if (control.Controls.Count > 0)
 			{
-				foreach (Control child in control.Controls)
+				foreach (Control child in new System.Collections.ArrayList(control.Controls))
 				{
 					errors += errorProvider.GetError(child);
 					this.HasErrors(child, ref errors);
