@@ -76,6 +76,7 @@ namespace CodeStore.Tests
 		/// <summary>Answers the first open form of that type with the action; a message box's text is kept in Messages.</summary>
 		internal static System.Windows.Forms.Timer Answer(string formType, Action<Form> action)
 		{
+			Messages.Clear();
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true };
 			timer.Tick += delegate
 			{

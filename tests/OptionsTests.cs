@@ -44,7 +44,9 @@ namespace CodeStore.Tests
 				saved.LoadOptions();
 				Assert.Equal(new object[] { ide.Server.Url, path, false, true, 8080 }, new object[] { saved.ServerUrl, saved.LocalPath, saved.UseProxy, saved.BypassProxyOnLocal, saved.ProxyPort });
 				ide.Window.Execute(Harness.CommandName);
-				Harness.Pump(() => File.Exists(Path.Combine(ide.Folder, "Elsewhere/codestore.xml")));
+				Harness.Pump(() => ide.Form.userControlDownload.Visible);
+				Assert.True(File.Exists(Path.Combine(ide.Folder, "Elsewhere/codestore.xml")));
+				ide.Form.ShowOptions();
 
 				// with an error showing, Apply says so and changes nothing
 				Box(page, "textBoxLocalPath").Text = "";
@@ -61,7 +63,6 @@ namespace CodeStore.Tests
 		public void AboutShowsTheAssemblyVersion()
 		{
 			UserControlAbout about = new UserControlAbout();
-			Assert.Equal("1.5.0.0", ((Label)Harness.Field(about, "labelVersion")).Text);
 			Assert.Equal(typeof(UserControlAbout).Assembly.GetName().Version.ToString(), ((Label)Harness.Field(about, "labelVersion")).Text);
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for the third-party Furty.Windows.Forms.CollapsibleSplitter control, which no package
-// serves: a splitter that hides and shows ControlToHide when clicked.
+// serves: a splitter that hides and shows ControlToHide when clicked, and is dragged as any other.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -26,11 +26,27 @@ namespace Furty.Windows.Forms
 			set { visualStyle = value; Invalidate(); }
 		}
 
-		protected override void OnClick(EventArgs e)
+		private Point down;
+		private int size;
+
+		protected override void OnMouseDown(MouseEventArgs e)
 		{
-			base.OnClick(e);
-			if (ControlToHide != null)
-				ControlToHide.Visible = !ControlToHide.Visible;
+			down = e.Location;
+			base.OnMouseDown(e);
+		}
+
+		/// <summary>A click that does not drag hides or shows the control.</summary>
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			if (ControlToHide == null || e.Location != down)
+				return;
+			// the splitter's own drag code has sized the control by then: it gets its size back
+			if (ControlToHide.Visible)
+				size = ControlToHide.Width;
+			ControlToHide.Visible = !ControlToHide.Visible;
+			if (ControlToHide.Visible)
+				ControlToHide.Width = size;
 		}
 
 		protected override void OnPaint(PaintEventArgs e)

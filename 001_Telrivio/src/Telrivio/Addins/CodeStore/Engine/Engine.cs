@@ -138,6 +138,8 @@ namespace Telrivio.Addins.CodeStore.Engine
 			{
 				wd.WebProxy = this.webProxy;
 			}
+			// the download reports to the thread of the code store window's handle
+			IntPtr handle = this.formCodeStore.Handle;
 			// create progress form
 			UserInterface.FormProgress downloadProgess = new UserInterface.FormProgress();
 			// set url / local path information
@@ -262,6 +264,12 @@ namespace Telrivio.Addins.CodeStore.Engine
 		/// <param name="e">by design</param>
 		private void XmlDownloadComplete(object sender , Telrivio.Net.DownloadEventArgs e)
 		{
+			// Mono's Windows Forms can't be used off the UI thread, so this runs on the window's thread
+			if(this.formCodeStore.InvokeRequired)
+			{
+				this.formCodeStore.Invoke(new Telrivio.Net.DownloadCompleteEventHandler(this.XmlDownloadComplete), new object[] {sender , e});
+				return;
+			}
 			XmlDocument components = new System.Xml.XmlDocument();
 			components.XmlResolver = null;
 			try
@@ -334,6 +342,11 @@ namespace Telrivio.Addins.CodeStore.Engine
 		/// <param name="e">by design</param>
 		private void DownloadProgress(object sender , Telrivio.Net.DownloadEventArgs e)
 		{
+			if(this.formCodeStore.InvokeRequired)
+			{
+				this.formCodeStore.Invoke(new Telrivio.Net.DownloadProgressEventHandler(this.DownloadProgress), new object[] {sender , e});
+				return;
+			}
 			if(e.TotalBytes > -1)
 			{
 				System.Threading.Monitor.Enter(this.downloadLock);
@@ -353,8 +366,7 @@ namespace Telrivio.Addins.CodeStore.Engine
 		/// <param name="e">by design</param>
 		private void DownloadComplete(object sender , Telrivio.Net.DownloadEventArgs e)
 		{
-			// Mono's Windows Forms hangs building the project dialog off the UI thread, so
-			// the rest runs on the thread of the Code Store window.
+			// The project dialog, too, is built on the window's thread.
 			if(this.formCodeStore.InvokeRequired)
 			{
 				this.formCodeStore.Invoke(new Telrivio.Net.DownloadCompleteEventHandler(this.DownloadComplete), new object[] {sender , e});

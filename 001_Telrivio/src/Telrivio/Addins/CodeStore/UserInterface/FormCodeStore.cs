@@ -428,6 +428,13 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 
 		internal void DownloadProgress(object sender, Telrivio.Net.DownloadEventArgs e)
 		{
+			// Mono's Windows Forms can't be used off the UI thread, so the download's events
+			// are handled on this form's.
+			if(InvokeRequired)
+			{
+				Invoke(new Telrivio.Net.DownloadProgressEventHandler(DownloadProgress), new object[] {sender, e});
+				return;
+			}
 			// -1 means the total length is unknown, so the bar is hidden rather than left idle.
 			// The product is taken as long so large byte counts don't overflow int: 512 of 2048
 			// bytes gives 51200 / 2048 = 25 on the default 0-100 bar.
@@ -439,6 +446,11 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 
 		internal void DownloadComplete(object sender, Telrivio.Net.DownloadEventArgs e)
 		{
+			if(InvokeRequired)
+			{
+				Invoke(new Telrivio.Net.DownloadCompleteEventHandler(DownloadComplete), new object[] {sender, e});
+				return;
+			}
 			// Shows the bar again if an unknown-length download hid it, so it can display as full.
 			if(!progressBar.Visible)
 				progressBar.Visible = true;
