@@ -8,17 +8,10 @@ namespace Microsoft.Office.Core
 {
 	public enum MsoBarProtection
 	{
-		msoBarNoProtection = 0,
-		msoBarNoCustomize = 1,
-		msoBarNoResize = 2,
-		msoBarNoMove = 4,
-		msoBarNoChangeVisible = 8,
-		msoBarNoChangeDock = 16,
-		msoBarNoVerticalDock = 32,
-		msoBarNoHorizontalDock = 64
+		msoBarNoProtection = 0
 	}
 
-	public interface _CommandBars : IEnumerable
+	public interface _CommandBars
 	{
 		int Count { get; }
 		CommandBar this[object index] { get; }

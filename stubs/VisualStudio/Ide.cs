@@ -251,7 +251,6 @@ namespace VisualStudio
 	public class ToolBoxTabStandIn
 	{
 		public string Name;
-		public ArrayList Items = new ArrayList();
 
 		internal ToolBoxTabStandIn(string name)
 		{
@@ -270,7 +269,6 @@ namespace VisualStudio
 
 		public ToolBoxItem Add(string name, object data, vsToolBoxItemFormat format)
 		{
-			Items.Add(name + "\t" + data);
 			Ide.Log("Toolbox item added: " + Name + ", " + name + ", " + data + ", " + format);
 			return null;
 		}
@@ -340,12 +338,10 @@ namespace VisualStudio
 	public class ProjectStandIn
 	{
 		public string Name;
-		public string FileName;
 		private object kind;
 
 		internal ProjectStandIn(string fileName)
 		{
-			FileName = Path.GetFullPath(fileName);
 			Name = Path.GetFileNameWithoutExtension(fileName);
 			string extension = Path.GetExtension(fileName).ToLower();
 			if (extension == ".csproj" || extension == ".vbproj")
