@@ -55,22 +55,31 @@ namespace CodeStore.Tests
 		public void BrowseListsTheServedCatalogueInOrderAndFetchesItAnew()
 		{
 			string served = Path.Combine(Path.GetTempPath(), "codestore-tests", Guid.NewGuid().ToString("N"));
-			using (Harness ide = new Harness(Serve(served, "Splitter,Splitter.zip,CollapsibleSplitter.dll,1,1", "Bars,office.dll,office.dll,0,0")))
+			// a file name that climbs out of the download folder is left out
+			using (Harness ide = new Harness(Serve(served, "Splitter,Splitter.zip,CollapsibleSplitter.dll,1,1", "Bars,office.dll,office.dll,0,0", "Climber,../Climbed.dll,Climbed.dll,0,0")))
 			{
 				ide.Window.Execute(Harness.CommandName);
 				Harness.Pump(() => Components(ide).Items.Count == 2);
-				Assert.Equal("Splitter", Components(ide).Items[0].Text);
+				Assert.Equal(new[] { "Splitter", "Splitter.zip" }, new[] { Components(ide).Items[0].Text, Components(ide).Items[0].SubItems[1].Text });
 				ListViewItem bars = Components(ide).Items[1];
 				Assert.Equal(new[] { "Bars", "office.dll", "1.0", "d1", "a1" }, new[] { bars.Text, bars.SubItems[1].Text, bars.SubItems[2].Text, bars.SubItems[3].Text, bars.SubItems[4].Text });
 				Assert.True(ide.Form.Visible);
 
-				// opened again, a changed catalogue shows its changes; one that is not XML leaves the list empty
+				// closed with its close box and opened again, a changed catalogue shows its changes
+				ide.Form.Close();
+				Assert.False(ide.Form.IsDisposed);
 				Catalogue(served, "Only,office.dll,office.dll,0,0");
 				ide.Window.Execute(Harness.CommandName);
 				Harness.Pump(() => Components(ide).Items.Count == 1);
+				Assert.True(ide.Form.Visible);
+
+				// one that is not XML leaves the list empty
 				File.WriteAllText(Path.Combine(served, "xml/codestore.xml"), "<codestore><component>");
-				ide.Window.Execute(Harness.CommandName);
-				Harness.Pump(() => Components(ide).Items.Count == 0);
+				using (Harness.Answer("MessageBoxForm", delegate(Form box) { box.Close(); }))
+				{
+					ide.Window.Execute(Harness.CommandName);
+					Harness.Pump(() => Components(ide).Items.Count == 0);
+				}
 				Assert.True(ide.Form.Visible);
 			}
 		}
@@ -103,9 +112,13 @@ namespace CodeStore.Tests
 					tree.SelectedNode = tree.Nodes[0].Nodes[1];
 					((Button)Harness.Field(form, "buttonSelect")).PerformClick();
 				});
+				// a second click while it downloads changes nothing
 				ide.Form.userControlDownload.buttonDownload.PerformClick();
+				ide.Form.userControlDownload.buttonDownload.PerformClick();
+				Assert.Single(ide.Printed("Toolbox tab activated"));
 				Harness.Pump(() => ide.Printed("Reference added").Length == 1);
 				choose.Dispose();
+				Assert.Single(ide.Printed("Toolbox item added"));
 
 				Assert.Equal(new[] { "Command executed: View.PropertiesWindow", "Toolbox tab activated: Code Store" }, new[] { ide.Printed("Command executed")[0], ide.Printed("Toolbox tab activated")[0] });
 				string[] item = ide.Printed("Toolbox item added")[0].Split(new[] { ", " }, StringSplitOptions.None);
@@ -117,11 +130,65 @@ namespace CodeStore.Tests
 				Assert.True(File.Exists(reference));
 				ListView progress = (ListView)Harness.Field(ide.Form.userControlDownload, "listViewProgress");
 				Assert.Equal(new[] { "Splitter.zip", "Complete", "office.dll", "Complete" }, new[] { progress.Items[0].Text, progress.Items[0].SubItems[1].Text, progress.Items[1].Text, progress.Items[1].SubItems[1].Text });
+
+				// the first project can be chosen too
+				Finished(ide);
+				Components(ide).Items[0].Checked = false;
+				using (Harness.Answer("FormSelectProject", delegate(Form form)
+				{
+					TreeView tree = (TreeView)Harness.Field(form, "treeViewProjects");
+					tree.SelectedNode = tree.Nodes[0].Nodes[0];
+					((Button)Harness.Field(form, "buttonSelect")).PerformClick();
+				}))
+				{
+					ide.Form.userControlDownload.buttonDownload.PerformClick();
+					Harness.Pump(() => ide.Printed("Reference added").Length == 2);
+				}
+				Assert.Equal("Reference added: WinApp, " + reference, ide.Printed("Reference added")[1]);
+			}
+		}
+
+		/// <summary>Runs the window's messages until the last download's thread has ended.</summary>
+		private static void Finished(Harness ide)
+		{
+			Harness.Pump(() => !((System.Threading.Thread)Harness.Field(ide.Engine, "downloadThread")).IsAlive);
+		}
+
+		[Fact]
+		public void ACancelledProjectChoiceAndABrokenArchiveAddNothingAndTheIdeGoesOn()
+		{
+			string served = Path.Combine(Path.GetTempPath(), "codestore-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(served, "components"));
+			File.Copy(Office, Path.Combine(served, "components/office.dll"));
+			File.WriteAllText(Path.Combine(served, "components/Broken.zip"), "not a zip");
+			using (Harness ide = new Harness(Serve(served, "Bars,office.dll,office.dll,0,0", "Broken,Broken.zip,Broken.dll,1,1"), "WinApp.csproj", "Native.vcproj"))
+			{
+				ide.Window.Execute(Harness.CommandName);
+				Harness.Pump(() => Components(ide).Items.Count == 2);
+				Components(ide).Items[0].Checked = true;
+				bool cancelled = false;
+				using (Harness.Answer("FormSelectProject", delegate(Form form) { ((Button)Harness.Field(form, "buttonCancel")).PerformClick(); cancelled = true; }))
+				{
+					ide.Form.userControlDownload.buttonDownload.PerformClick();
+					Harness.Pump(() => cancelled);
+				}
+				Assert.Empty(ide.Printed("Reference added"));
+
+				Finished(ide);
+				Components(ide).Items[0].Checked = false;
+				Components(ide).Items[1].Checked = true;
+				using (Harness.Answer("MessageBoxForm", delegate(Form box) { box.Close(); }))
+				{
+					ide.Form.userControlDownload.buttonDownload.PerformClick();
+					Harness.Pump(() => Harness.Messages.Count == 1);
+				}
+				Assert.Empty(ide.Printed("Toolbox item added"));
+				Assert.True(ide.Form.Visible);
 			}
 		}
 
 		[Fact]
-		public void AResponseWithoutContentLengthSavesTheSameBytes()
+		public void WebDownloadSavesWhatTheServerSendsAndNothingElse()
 		{
 			string served = Path.Combine(Path.GetTempPath(), "codestore-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(served);
@@ -135,6 +202,21 @@ namespace CodeStore.Tests
 				download.Download();
 				Assert.Equal(File.ReadAllBytes(Office), File.ReadAllBytes(saved));
 				Assert.Equal(-1, total);
+
+				// a file the server doesn't have: Download returns, saves nothing and is not complete
+				string missing = Path.Combine(served, "missing.dll");
+				Telrivio.Net.WebDownload failed = new Telrivio.Net.WebDownload(server.Url + "missing.dll", missing);
+				bool complete = false;
+				failed.DownloadComplete += delegate { complete = true; };
+				System.Threading.Thread thread = new System.Threading.Thread(failed.Download);
+				thread.Start();
+				Assert.True(thread.Join(30000));
+				Assert.False(complete || File.Exists(missing));
+
+				// a file that may not be overwritten stays as it was
+				File.WriteAllText(saved, "kept");
+				new Telrivio.Net.WebDownload(server.Url + "office.dll", saved, false).Download();
+				Assert.Equal("kept", File.ReadAllText(saved));
 			}
 		}
 

@@ -95,10 +95,17 @@ namespace CodeStore.Tests
 			Box(page, "textBoxProxyUser").Text = "user";
 			Validate(page, "textBoxProxyUser");
 			Assert.False(page.HasErrors());
+
+			// errors of the proxy's fields go when the proxy is no longer used
+			Box(page, "textBoxProxyAddress").Text = "";
+			Validate(page, "textBoxProxyAddress");
+			Assert.True(page.HasErrors());
+			((CheckBox)Harness.Field(page, "checkBoxUseProxy")).Checked = false;
+			Assert.False(page.HasErrors());
 		}
 
 		[Fact]
-		public void APortThatIsNotANumberLeavesTheLaterOptionsAsTheyWere()
+		public void APortThatIsNotANumberKeepsThePortAndTheOtherOptionsAreTaken()
 		{
 			UserControlOptions page = new UserControlOptions();
 			Options options = new Options();
@@ -107,7 +114,7 @@ namespace CodeStore.Tests
 			((CheckBox)Harness.Field(page, "checkBoxProxyBypassLocal")).Checked = true;
 			Box(page, "textBoxProxyUser").Text = "user";
 			page.GetOptions(ref options);
-			Assert.Equal(new object[] { "here\\", 0, false, "" }, new object[] { options.LocalPath, options.ProxyPort, options.BypassProxyOnLocal, options.ProxyUser });
+			Assert.Equal(new object[] { "here\\", 0, true, "user" }, new object[] { options.LocalPath, options.ProxyPort, options.BypassProxyOnLocal, options.ProxyUser });
 		}
 
 		[Fact]

@@ -75,7 +75,7 @@ namespace Telrivio.Addins.CodeStore
             }
             catch (Exception exception)
             {
-                Console.WriteLine(exception.ToString(), "Commands.Item().Delete");
+                Console.WriteLine("Commands.Item().Delete: " + exception.ToString());
             }
         }
     }

@@ -94,8 +94,8 @@ namespace Telrivio.Net
 		/// </summary>
 		public void Download()
 		{
-			// make sure we have valid url and destination
-			if(this.url.Length > 0 && this.destination.Length > 0)
+			// make sure we have valid url and destination, and may overwrite the destination
+			if(this.url.Length > 0 && this.destination.Length > 0 && (this.overwrite || !File.Exists(this.destination)))
 			{
 				// local thread reference
 				WebDownloadThread wdt = new WebDownloadThread(); 
@@ -121,10 +121,16 @@ namespace Telrivio.Net
 				{
 					FileStream fileWriter = System.IO.File.Open(this.destination, FileMode.Create);
 					int totalBytes = buffer.GetLength(0);
-					fileWriter.Write(buffer, 0, totalBytes);
-					fileWriter.Flush();
-					// flush and close file writer
-					fileWriter.Close();
+					try
+					{
+						fileWriter.Write(buffer, 0, totalBytes);
+						fileWriter.Flush();
+					}
+					finally
+					{
+						// flush and close file writer
+						fileWriter.Close();
+					}
 					// fire complete event
 					if(this.downloadComplete != null)
 					{

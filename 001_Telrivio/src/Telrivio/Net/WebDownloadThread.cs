@@ -106,33 +106,40 @@ namespace Telrivio.Net
 		{
 			// get state
 			WebDownloadState wds = (WebDownloadState)asyncResult.AsyncState; 
-			// get web request
-			WebRequest webRequest = wds.webRequest;
-			// the EndGetResponse() call signifies the END of our request and beginning
-			// of our response to that request
-			WebResponse webResponse = webRequest.EndGetResponse( asyncResult );    
-			// get the response headers and find out content length
-			string contentLength = webResponse.Headers["Content-Length"];
-			if (contentLength != null)
+			try
 			{
-				// content length is protocol version defined
-				wds.totalBytes = Convert.ToInt32(contentLength);
-				// we do use fast buffers
-				wds.dataBufferFast = new byte[wds.totalBytes];
+				// get web request
+				WebRequest webRequest = wds.webRequest;
+				// the EndGetResponse() call signifies the END of our request and beginning
+				// of our response to that request
+				WebResponse webResponse = webRequest.EndGetResponse( asyncResult );    
+				// get the response headers and find out content length
+				string contentLength = webResponse.Headers["Content-Length"];
+				if (contentLength != null)
+				{
+					// content length is protocol version defined
+					wds.totalBytes = Convert.ToInt32(contentLength);
+					// we do use fast buffers
+					wds.dataBufferFast = new byte[wds.totalBytes];
+				}
+				else
+				{
+					// content length is non protocol version defined server response
+					// we do not use fast buffers
+					wds.useFastBuffers = false;
+					// slow buffers buffer is initialised to small value (what the value is doesn't matter)
+					wds.dataBufferSlow = new ArrayList(BUFFER_SIZE);
+				} 
+				// grab response stream
+				Stream responseStream = webResponse.GetResponseStream();
+				wds.responseStream = responseStream;
+				// fire up async response reader
+				responseStream.BeginRead(wds.bufferRead, 0 , BUFFER_SIZE , new AsyncCallback(ReadCallBack), wds);
 			}
-			else
+			catch (System.Exception ex)
 			{
-				// content length is non protocol version defined server response
-				// we do not use fast buffers
-				wds.useFastBuffers = false;
-				// slow buffers buffer is initialised to small value (what the value is doesn't matter)
-				wds.dataBufferSlow = new ArrayList(BUFFER_SIZE);
-			} 
-			// grab response stream
-			Stream responseStream = webResponse.GetResponseStream();
-			wds.responseStream = responseStream;
-			// fire up async response reader
-			responseStream.BeginRead(wds.bufferRead, 0 , BUFFER_SIZE , new AsyncCallback(ReadCallBack), wds);
+				this.DownloadFailed(wds, ex);
+			}
 		}
 
 		/// <summary>
@@ -143,51 +150,76 @@ namespace Telrivio.Net
 		{
 			// get state
 			WebDownloadState wds = (WebDownloadState)asyncResult.AsyncState;
-			// get response stream
-			Stream responseStream = wds.responseStream;
-			// read fixed window of data
-			int read = responseStream.EndRead( asyncResult );       
-			// check we are not at EOF
-			if(read > 0)
+			try
 			{
-				// check if we are using fast buffers
-				if(wds.useFastBuffers == true)
+				// get response stream
+				Stream responseStream = wds.responseStream;
+				// read fixed window of data
+				int read = responseStream.EndRead( asyncResult );       
+				// check we are not at EOF
+				if(read > 0)
 				{
-					// append data to fast buffer
-					Array.Copy(wds.bufferRead , 0 , wds.dataBufferFast , wds.bytesSoFar , read);
+					// check if we are using fast buffers
+					if(wds.useFastBuffers == true)
+					{
+						// append data to fast buffer
+						Array.Copy(wds.bufferRead , 0 , wds.dataBufferFast , wds.bytesSoFar , read);
+					}
+					else
+					{
+						// append to dynamic buffer
+						for (int i=0; i < read; i++)
+						{
+							wds.dataBufferSlow.Add(wds.bufferRead[i]);
+						}
+					}
+					// update count of bytes we have read so far
+					wds.bytesSoFar += read;
+					// check if we are proving progress updates
+					if(wds.downloadProgress != null)
+					{
+						// download progress event args
+						DownloadEventArgs args = new DownloadEventArgs();
+						args.DownloadComplete = false;
+						args.Url = wds.url;
+						args.BytesSoFar = wds.bytesSoFar;
+						args.TotalBytes = wds.totalBytes;
+						// invoke the delegate (callback)
+						wds.downloadProgress(this , args);
+					}
+					// setup another read, passing current buffer
+					responseStream.BeginRead(wds.bufferRead, 0 , BUFFER_SIZE , new AsyncCallback(ReadCallBack), wds);
 				}
 				else
 				{
-					// append to dynamic buffer
-					for (int i=0; i < read; i++)
-					{
-						wds.dataBufferSlow.Add(wds.bufferRead[i]);
-					}
+					// close the stream
+					responseStream.Close();
+					// signal the waiting thread that the download is done
+					complete.Set();
 				}
-				// update count of bytes we have read so far
-				wds.bytesSoFar += read;
-				// check if we are proving progress updates
-				if(wds.downloadProgress != null)
-				{
-					// download progress event args
-					DownloadEventArgs args = new DownloadEventArgs();
-					args.DownloadComplete = false;
-					args.Url = wds.url;
-					args.BytesSoFar = wds.bytesSoFar;
-					args.TotalBytes = wds.totalBytes;
-					// invoke the delegate (callback)
-					wds.downloadProgress(this , args);
-				}
-				// setup another read, passing current buffer
-				responseStream.BeginRead(wds.bufferRead, 0 , BUFFER_SIZE , new AsyncCallback(ReadCallBack), wds);
 			}
-			else
+			catch (System.Exception ex)
 			{
-				// close the stream
-				responseStream.Close();
-				// signal the waiting thread that the download is done
-				complete.Set();
+				this.DownloadFailed(wds, ex);
 			}
+		}
+
+		/// <summary>
+		/// Ends a download that failed on the server or the connection: the stream is closed,
+		/// Download gives no data and the waiting thread goes on.
+		/// </summary>
+		/// <param name="wds">The download state.</param>
+		/// <param name="ex">What went wrong.</param>
+		private void DownloadFailed(WebDownloadState wds, System.Exception ex)
+		{
+			System.Diagnostics.Trace.WriteLine(ex.Message, "WebDownloadThread.DownloadFailed");
+			if(wds.responseStream != null)
+			{
+				wds.responseStream.Close();
+			}
+			wds.useFastBuffers = true;
+			wds.dataBufferFast = null;
+			complete.Set();
 		}
 
 		private DownloadProgressEventHandler downloadProgress;

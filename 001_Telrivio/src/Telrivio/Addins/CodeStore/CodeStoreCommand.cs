@@ -54,6 +54,8 @@ namespace Telrivio.Addins.CodeStore
 		    dt.CompleteCallback += new DownloadCompleteHandler(DownloadCompleteCallback);
 		    
 		    Thread thread = new Thread(new ThreadStart(dt.Download));
+		    // the download reports to the thread of the components form's handle
+		    IntPtr handle = this.formComponents.Handle;
 		    fp.Show();
 		    thread.Start();
 	    }
@@ -65,6 +67,11 @@ namespace Telrivio.Addins.CodeStore
 
 		private void DownloadCompleteCallback(byte[] dataDownloaded) 
 		{
+			if (this.formComponents.InvokeRequired)
+			{
+				this.formComponents.Invoke(new DownloadCompleteHandler(DownloadCompleteCallback), new object[] {dataDownloaded});
+				return;
+			}
 			this.formComponents.ApplicationObject = this.applicationObject;
 			this.formComponents.ToolBoxTab = this.toolBoxTab;
             this.formComponents.RemoteUrl = strBaseUrl;

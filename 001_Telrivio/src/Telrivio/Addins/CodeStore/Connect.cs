@@ -109,9 +109,9 @@ namespace Telrivio.Addins.CodeStore
 					try
 					{
 						// Any existing "Code Store" control on the Tools menu is removed before a
-						// new one is added. Deleting inside a forward loop shifts later controls
-						// down, so an adjacent duplicate can be skipped.
-						for (int i=1; i<=toolsCB.Controls.Count; i++)
+						// new one is added. The loop runs from the end, so a deletion shifts no
+						// control that is still to be checked.
+						for (int i=toolsCB.Controls.Count; i>=1; i--)
 						{
 							if (toolsCB.Controls[i].Caption == "Code Store")
 							{
@@ -239,7 +239,7 @@ namespace Telrivio.Addins.CodeStore
 					{
 						Trace.WriteLine("this.engine.ShowUI", "Connect.Exec");
 						// engine is only set in OnConnection; if startup failed before that, this
-						// call throws and is only traced.
+						// call throws and the user is told.
 						this.engine.ShowUI();
 						handled = true;
 						return;
@@ -249,6 +249,7 @@ namespace Telrivio.Addins.CodeStore
 			catch (Exception e)
 			{
 				Trace.WriteLine(e.Message, "Connect.Exec");
+				MessageBox.Show(e.Message, "Code Store", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
@@ -270,8 +271,8 @@ namespace Telrivio.Addins.CodeStore
 		{
 			try
 			{
-				// Solution projects are 1-based; project 1 is used by default when only one is
-				// loaded, or when the selection dialog is cancelled.
+				// Solution projects are 1-based; project 1 is used when only one is loaded. A
+				// cancelled selection dialog adds no reference.
 				if (this.applicationObject.Solution.Projects.Count > 0)
 				{
 
@@ -283,6 +284,10 @@ namespace Telrivio.Addins.CodeStore
 						if (DialogResult.OK == formSelectProject.ShowDialog())
 						{
 							selectedProject = formSelectProject.SelectedProject;
+						}
+						else
+						{
+							return;
 						}
 					}
 					Project project = null;
@@ -323,9 +328,9 @@ namespace Telrivio.Addins.CodeStore
 			}
 			catch(Exception e)
 			{
-				// All failures here are only traced, so a failed reference add gives the user no
-				// message.
+				// A failed reference add is traced and shown to the user.
 				Trace.WriteLine(e.ToString(), "Connect.AddProjectReference");
+				MessageBox.Show(e.Message, "Code Store", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 		}
 	}

@@ -53,6 +53,7 @@ namespace Telrivio.Addins.CodeStore
         private System.Windows.Forms.ColumnHeader columnHeaderAuthor;
         private int nDownloads = 0;
         private object downloadLock = new object();
+        private Thread downloadThread;
         private String strBaseUrl = "http://www.addin-vendor.example/codestore/";
         private EnvDTE.ToolBoxTab toolBoxTab;
         /// <summary>
@@ -114,11 +115,12 @@ namespace Telrivio.Addins.CodeStore
 		    // Download from remote URL
 		    DownloadThread dt = new DownloadThread();
 		    dt.DownloadUrl = downloadUrl;
-		    dt.LocalPath = this.strDownloadPath + fileName;
+		    // the file's own name keeps it in the download folder
+		    dt.LocalPath = this.strDownloadPath + System.IO.Path.GetFileName(fileName);
 		    dt.ProgressCallback += new DownloadProgressHandler(this.DownloadProgressCallback);
 		    dt.CompleteCallback += new DownloadCompleteHandler(this.DownloadCompleteCallback);
-		    Thread thread = new Thread(new ThreadStart(dt.Download));
-		    thread.Start();
+		    this.downloadThread = new Thread(new ThreadStart(dt.Download));
+		    this.downloadThread.Start();
         }
 
         #region Windows Form Designer generated code
@@ -271,6 +273,11 @@ namespace Telrivio.Addins.CodeStore
 
         private void buttonDownload_Click(object sender, System.EventArgs e)
         {
+            // while a component downloads, the list and the count are in use
+            if (this.downloadThread != null && this.downloadThread.IsAlive)
+            {
+                return;
+            }
             this.nDownloads = 0;
 			
             if ( this.listViewComponents.CheckedItems.Count > 0 ) 
@@ -306,6 +313,12 @@ namespace Telrivio.Addins.CodeStore
 
 		private void DownloadProgressCallback(int bytesSoFar, int totalBytes) 
 		{
+			// the list is changed on the form's thread, not on the download's
+			if (this.InvokeRequired)
+			{
+				this.Invoke(new DownloadProgressHandler(this.DownloadProgressCallback), new object[] {bytesSoFar, totalBytes});
+				return;
+			}
 			if (totalBytes != -1) 
 			{
 			    Monitor.Enter(this.downloadLock);
@@ -314,19 +327,30 @@ namespace Telrivio.Addins.CodeStore
 			} 
 			else 
 			{
-				MessageBox.Show("totalBytes = -1");
+				System.Diagnostics.Trace.WriteLine("totalBytes = -1");
 			}
 		}
 
 		private void DownloadCompleteCallback(byte[] dataDownloaded) 
 		{
+			if (this.InvokeRequired)
+			{
+				this.Invoke(new DownloadCompleteHandler(this.DownloadCompleteCallback), new object[] {dataDownloaded});
+				return;
+			}
 		    Monitor.Enter(this.downloadLock);
-			this.listViewProgress.Items[this.nDownloads].SubItems[1].Text = "Complete";
-		    Component cpt = (Component) this.downloads.GetValue(this.nDownloads);
-		    string downloadFile = this.strDownloadPath + cpt.FileName;
-            this.toolBoxTab.ToolBoxItems.Add(cpt.Name, downloadFile, vsToolBoxItemFormat.vsToolBoxItemFormatDotNETComponent);
-		    this.nDownloads++;
-		    Monitor.Exit(this.downloadLock);
+		    try
+		    {
+				this.listViewProgress.Items[this.nDownloads].SubItems[1].Text = "Complete";
+			    Component cpt = (Component) this.downloads.GetValue(this.nDownloads);
+			    string downloadFile = this.strDownloadPath + System.IO.Path.GetFileName(cpt.FileName);
+	            this.toolBoxTab.ToolBoxItems.Add(cpt.Name, downloadFile, vsToolBoxItemFormat.vsToolBoxItemFormatDotNETComponent);
+			    this.nDownloads++;
+		    }
+		    finally
+		    {
+			    Monitor.Exit(this.downloadLock);
+		    }
 			
 		    if (this.nDownloads < this.listViewComponents.CheckedItems.Count) 
 		    {
@@ -372,6 +396,7 @@ namespace Telrivio.Addins.CodeStore
 				}
 			} catch (XmlException xmlE) {
 				System.Diagnostics.Trace.WriteLine(xmlE.Message);
+				MessageBox.Show(this, xmlE.Message);
 			}
         }
 	}

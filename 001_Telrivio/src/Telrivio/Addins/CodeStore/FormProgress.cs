@@ -44,6 +44,12 @@ namespace Telrivio.Addins.CodeStore
 		}
         internal void DownloadProgressCallback(int bytesSoFar, int totalBytes) 
 		{
+			// the download's thread hands its events to this form's
+			if (this.InvokeRequired)
+			{
+				this.Invoke(new VELVOTEC.Utils.WebDownload.DownloadProgressHandler(DownloadProgressCallback), new object[] {bytesSoFar, totalBytes});
+				return;
+			}
 			if (totalBytes != -1) 
 			{
 				this.progressBar.Value = (int) ((long) bytesSoFar * this.progressBar.Maximum / totalBytes);
@@ -56,6 +62,11 @@ namespace Telrivio.Addins.CodeStore
 
 		internal void DownloadCompleteCallback(byte[] dataDownloaded) 
 		{
+			if (this.InvokeRequired)
+			{
+				this.Invoke(new VELVOTEC.Utils.WebDownload.DownloadCompleteHandler(DownloadCompleteCallback), new object[] {dataDownloaded});
+				return;
+			}
             if (!this.progressBar.Visible) 
             {
 				this.progressBar.Visible = true;

@@ -38,12 +38,22 @@ namespace VELVOTEC.Utils.WebDownload
                 WebDownload wd = new WebDownload();
                 byte[] downloadedData = wd.Download(DownloadUrl, ProgressCallback);
 
-                System.IO.FileStream fileStream = System.IO.File.Open(_localPath, System.IO.FileMode.Create); 
-                fileStream.Write(downloadedData, 0, downloadedData.GetLength(0));
-                fileStream.Flush();
-                fileStream.Close();
+                // a failed download gives no data: nothing is saved and nothing is complete
+                if (downloadedData != null)
+                {
+                    System.IO.FileStream fileStream = System.IO.File.Open(_localPath, System.IO.FileMode.Create); 
+                    try
+                    {
+                        fileStream.Write(downloadedData, 0, downloadedData.GetLength(0));
+                        fileStream.Flush();
+                    }
+                    finally
+                    {
+                        fileStream.Close();
+                    }
 
-                CompleteCallback(downloadedData);
+                    CompleteCallback(downloadedData);
+                }
 			}
 		}
     }

@@ -49,31 +49,38 @@ namespace VELVOTEC.Utils.WebDownload
             // object as a state when we made the initial async request on the web request object.
             DownloadInfo info = (DownloadInfo) ar.AsyncState;
 
-            // the request object is available via the info object if you want to use other properties of 
-            // the web response object.
-            WebRequest request = info.Request;
-            WebResponse response = request.EndGetResponse(ar);
+            try
+            {
+                // the request object is available via the info object if you want to use other properties of 
+                // the web response object.
+                WebRequest request = info.Request;
+                WebResponse response = request.EndGetResponse(ar);
 
-            // Read the content length information from the response headers. If content length is 
-            // unavailable, assign the default value which is -1. 
-            string strContentLength = response.Headers["Content-Length"];
-            if (strContentLength != null) 
-            {
-                info.dataLength = Convert.ToInt32(strContentLength);
-                info.dataBufferFast = new byte[info.dataLength];
-            } 
-            else 
-            {
-                info.useFastBuffers = false;
-                info.dataBufferSlow = new ArrayList(BUFFER_SIZE);
+                // Read the content length information from the response headers. If content length is 
+                // unavailable, assign the default value which is -1. 
+                string strContentLength = response.Headers["Content-Length"];
+                if (strContentLength != null) 
+                {
+                    info.dataLength = Convert.ToInt32(strContentLength);
+                    info.dataBufferFast = new byte[info.dataLength];
+                } 
+                else 
+                {
+                    info.useFastBuffers = false;
+                    info.dataBufferSlow = new ArrayList(BUFFER_SIZE);
+                }
+
+                // Get the stream object associated with the response object. 
+                Stream responseStream = response.GetResponseStream();
+                info.ResponseStream = responseStream;
+
+                // Fire off an async request for data. The read callback delegate does the rest
+                responseStream.BeginRead(info.BufferRead, 0, BUFFER_SIZE, new AsyncCallback(ReadCallBack), info);
             }
-
-            // Get the stream object associated with the response object. 
-            Stream responseStream = response.GetResponseStream();
-            info.ResponseStream = responseStream;
-
-            // Fire off an async request for data. The read callback delegate does the rest
-            responseStream.BeginRead(info.BufferRead, 0, BUFFER_SIZE, new AsyncCallback(ReadCallBack), info);
+            catch (Exception e)
+            {
+                this.DownloadFailed(info, e);
+            }
         }
 
 
@@ -85,39 +92,60 @@ namespace VELVOTEC.Utils.WebDownload
             // Get the transfer object.
             DownloadInfo info = (DownloadInfo) asyncResult.AsyncState;
 
-            Stream responseStream = info.ResponseStream;
-            int bytesRead = responseStream.EndRead(asyncResult);
-
-            if (bytesRead > 0) 
+            try
             {
-                // Write the data to the download buffer. 
-                if (info.useFastBuffers) 
+                Stream responseStream = info.ResponseStream;
+                int bytesRead = responseStream.EndRead(asyncResult);
+
+                if (bytesRead > 0) 
                 {
-                    Array.Copy(info.BufferRead, 0, info.dataBufferFast, info.bytesProcessed, bytesRead);
+                    // Write the data to the download buffer. 
+                    if (info.useFastBuffers) 
+                    {
+                        Array.Copy(info.BufferRead, 0, info.dataBufferFast, info.bytesProcessed, bytesRead);
+                    } 
+                    else 
+                    {
+                        for(int i=0; i<bytesRead; i++) 
+                        {
+                            info.dataBufferSlow.Add(info.BufferRead[i]);
+                        }
+                    }
+
+                    // Update the total bytes completed. 
+                    info.bytesProcessed += bytesRead;
+
+                    // Notify the progress callback that some data has arrived. 
+                    if (info.ProgressCallback != null) info.ProgressCallback(info.bytesProcessed, info.dataLength);
+
+                    // Fire off another async request for data. The read callback delegate does the rest
+                    responseStream.BeginRead(info.BufferRead, 0, BUFFER_SIZE, new AsyncCallback(ReadCallBack), info);
                 } 
                 else 
                 {
-                    for(int i=0; i<bytesRead; i++) 
-                    {
-                        info.dataBufferSlow.Add(info.BufferRead[i]);
-                    }
+                    // Close the response and wake up the main thread
+                    responseStream.Close();
+                    this.allDone.Set();
                 }
-
-                // Update the total bytes completed. 
-                info.bytesProcessed += bytesRead;
-
-                // Notify the progress callback that some data has arrived. 
-                if (info.ProgressCallback != null) info.ProgressCallback(info.bytesProcessed, info.dataLength);
-
-                // Fire off another async request for data. The read callback delegate does the rest
-                responseStream.BeginRead(info.BufferRead, 0, BUFFER_SIZE, new AsyncCallback(ReadCallBack), info);
-            } 
-            else 
-            {
-                // Close the response and wake up the main thread
-                responseStream.Close();
-                this.allDone.Set();
             }
+            catch (Exception e)
+            {
+                this.DownloadFailed(info, e);
+            }
+        }
+
+        // Called when the download fails: the response is closed, Download gives no data and
+        // the main thread wakes up.
+        private void DownloadFailed(DownloadInfo info, Exception e)
+        {
+            System.Diagnostics.Trace.WriteLine(e.Message);
+            if (info.ResponseStream != null)
+            {
+                info.ResponseStream.Close();
+            }
+            info.useFastBuffers = true;
+            info.dataBufferFast = null;
+            this.allDone.Set();
         }
         
     }

@@ -181,9 +181,9 @@ namespace Telrivio.Addins.CodeStore.Engine
 			downloader.DownloadProgress += new Telrivio.Net.DownloadProgressEventHandler(this.DownloadProgress);
 			downloader.DownloadComplete += new Telrivio.Net.DownloadCompleteEventHandler(this.DownloadComplete);
 			// create a download thread with the download method as the starting point
-			Thread downloadThread = new Thread(new ThreadStart(downloader.Download));
+			this.downloadThread = new Thread(new ThreadStart(downloader.Download));
 			// get progress on seperate thread
-			downloadThread.Start();
+			this.downloadThread.Start();
 		}
 
 		/// <summary>
@@ -197,48 +197,60 @@ namespace Telrivio.Addins.CodeStore.Engine
 			ICSharpCode.SharpZipLib.Zip.ZipInputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(File.OpenRead(filePath));
 			// component path is downloadpath + component name (no .zip)
 			string inflatedFilePath = this.options.LocalPath + System.IO.Path.GetFileNameWithoutExtension(filePath);
-			if(inflatedFilePath.Length > 0)
+			try
 			{
-				Directory.CreateDirectory(inflatedFilePath);
-			}
-			ICSharpCode.SharpZipLib.Zip.ZipEntry entry;
-			while ((entry = zipStream.GetNextEntry()) != null)
-			{
-				// skip entries that would end up outside the component directory
-				if(!IsInsideFolder(inflatedFilePath, inflatedFilePath + "\\" + entry.Name))
+				if(inflatedFilePath.Length > 0)
 				{
-					continue;
+					Directory.CreateDirectory(inflatedFilePath);
 				}
-				string directoryName = System.IO.Path.GetDirectoryName(entry.Name);
-				string fileName = Path.GetFileName(entry.Name);
-				// create sub directory(s) if required
-				if(directoryName.Length > 0)
+				ICSharpCode.SharpZipLib.Zip.ZipEntry entry;
+				while ((entry = zipStream.GetNextEntry()) != null)
 				{
-					Directory.CreateDirectory(inflatedFilePath + "\\" + directoryName);
-				}
-				// check for actual directory entry
-				if (string.Empty != fileName)
-				{
-					// create file for current entry
-					FileStream fileWriter = File.Create(inflatedFilePath + "\\" + entry.Name);
-					int size = 2048;
-					byte[] data = new byte[2048];
-					while (true)
+					// skip entries that would end up outside the component directory
+					if(!IsInsideFolder(inflatedFilePath, inflatedFilePath + "\\" + entry.Name))
 					{
-						size = zipStream.Read(data, 0, data.Length);
-						if (size > 0)
+						continue;
+					}
+					string directoryName = System.IO.Path.GetDirectoryName(entry.Name);
+					string fileName = Path.GetFileName(entry.Name);
+					// create sub directory(s) if required
+					if(directoryName.Length > 0)
+					{
+						Directory.CreateDirectory(inflatedFilePath + "\\" + directoryName);
+					}
+					// check for actual directory entry
+					if (string.Empty != fileName)
+					{
+						// create file for current entry
+						FileStream fileWriter = File.Create(inflatedFilePath + "\\" + entry.Name);
+						try
 						{
-							fileWriter.Write(data, 0, size);
+							int size = 2048;
+							byte[] data = new byte[2048];
+							while (true)
+							{
+								size = zipStream.Read(data, 0, data.Length);
+								if (size > 0)
+								{
+									fileWriter.Write(data, 0, size);
+								}
+								else
+								{
+									break;
+								}
+							}
 						}
-						else
+						finally
 						{
-							break;
+							fileWriter.Close();
 						}
 					}
-					fileWriter.Close();
 				}
 			}
-			zipStream.Close();
+			finally
+			{
+				zipStream.Close();
+			}
 			return inflatedFilePath + "\\" + component.ComponentName;
 		}
 
@@ -323,14 +335,21 @@ namespace Telrivio.Addins.CodeStore.Engine
 						{
 							tmpComponent.Zipped = false; 
 						}
-						// add to list
-						this.componentList.Add(tmpComponent);
+						// add to list, unless its file would be saved outside the download folder
+						if(IsInsideFolder(this.options.LocalPath, this.options.LocalPath + tmpComponent.FileName))
+						{
+							this.componentList.Add(tmpComponent);
+						}
 					}
 				}
 			}
 			catch (System.Exception ex)
 			{
 				System.Diagnostics.Trace.WriteLine(ex.Message, "Engine.XmlDownloadComplete");
+				System.Windows.Forms.MessageBox.Show(ex.Message
+					, "Code Store"
+					, System.Windows.Forms.MessageBoxButtons.OK
+					, System.Windows.Forms.MessageBoxIcon.Error);
 			}
 			this.formCodeStore.ShowDownloads(ref this.componentList);
 		}
@@ -373,42 +392,56 @@ namespace Telrivio.Addins.CodeStore.Engine
 				return;
 			}
 			System.Threading.Monitor.Enter(this.downloadLock);
-			// update UI
-			this.formCodeStore.UpdateProgress(this.downloadCount , e);
-			// get the current component from the download list
-			CodeComponent component = (CodeComponent)this.downloadList[this.downloadCount];
-			// get component output path
-			string componentPath = this.options.LocalPath;
-			// check for zip archive
-			if(component.Zipped)
+			try
 			{
-				// inflate currect component
-				componentPath = this.InflateComponent(ref component);
+				// update UI
+				this.formCodeStore.UpdateProgress(this.downloadCount , e);
+				// get the current component from the download list
+				CodeComponent component = (CodeComponent)this.downloadList[this.downloadCount];
+				// get component output path
+				string componentPath = this.options.LocalPath;
+				// check for zip archive
+				if(component.Zipped)
+				{
+					// inflate currect component
+					componentPath = this.InflateComponent(ref component);
+				}
+				else
+				{
+					// non zipped components are downloaded to the
+					// component name directory automatically
+					componentPath += component.ComponentName;
+				}
+				// add new toolbar button or assembly reference depending on component type
+				if(component.UI)
+				{
+					// add button
+					this.connect.AddComponentToToolbox(component.Name , componentPath);
+				}
+				else
+				{
+					// add reference to toolbox automation language
+					this.connect.AddAssemblyReference(componentPath);
+				}
+				// check if there are more components to download
+				this.downloadCount++;
+				if(this.downloadCount < this.downloadList.Count)
+				{
+					this.DownloadComponent(this.downloadCount);
+				}
 			}
-			else
+			catch (System.Exception ex)
 			{
-				// non zipped components are downloaded to the
-				// component name directory automatically
-				componentPath += component.ComponentName;
+				// a component that can't be put in place (a broken archive, say) ends the downloads
+				System.Windows.Forms.MessageBox.Show(ex.Message
+					, "Code Store"
+					, System.Windows.Forms.MessageBoxButtons.OK
+					, System.Windows.Forms.MessageBoxIcon.Error);
 			}
-			// add new toolbar button or assembly reference depending on component type
-			if(component.UI)
+			finally
 			{
-				// add button
-				this.connect.AddComponentToToolbox(component.Name , componentPath);
+				System.Threading.Monitor.Exit(this.downloadLock);
 			}
-			else
-			{
-				// add reference to toolbox automation language
-				this.connect.AddAssemblyReference(componentPath);
-			}
-			// check if there are more components to download
-			this.downloadCount++;
-			if(this.downloadCount < this.downloadList.Count)
-			{
-				this.DownloadComponent(this.downloadCount);
-			}
-			System.Threading.Monitor.Exit(this.downloadLock);
 		}
 
 		/// <summary>
@@ -444,6 +477,11 @@ namespace Telrivio.Addins.CodeStore.Engine
 		/// <param name="e">by design</param>
 		internal void buttonDownload_Click(object sender, System.EventArgs e)
 		{
+			// while a component downloads, its list and count are in use
+			if(this.downloadThread != null && this.downloadThread.IsAlive)
+			{
+				return;
+			}
 			this.downloadList.Clear();
 			this.formCodeStore.GetDownloads(ref this.downloadList);
 			if(this.downloadList.Count > 0)
@@ -476,6 +514,7 @@ namespace Telrivio.Addins.CodeStore.Engine
 		internal ArrayList downloadList = new ArrayList();
 		private string xmlFileName = "codestore.xml";
 		private int downloadCount = 0;
+		private Thread downloadThread;
 		private object downloadLock = new object();
 	}
 }

@@ -131,8 +131,14 @@ namespace Telrivio.Addins.CodeStore.Engine
 				// create new serializer and save options to file
 				XmlSerializer serializer = new XmlSerializer(typeof(XmlOptions));
 				TextWriter textWriter = new StreamWriter(efn);
-				serializer.Serialize(textWriter, this.options);
-				textWriter.Close();
+				try
+				{
+					serializer.Serialize(textWriter, this.options);
+				}
+				finally
+				{
+					textWriter.Close();
+				}
 			}
 			catch (System.Exception ex)
 			{

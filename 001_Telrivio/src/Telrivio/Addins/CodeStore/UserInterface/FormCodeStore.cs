@@ -377,6 +377,13 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			// call.
 			Visible = false;
 		}
+
+		protected override void OnClosing(CancelEventArgs e)
+		{
+			// The window's close box hides it too, as the Close button does.
+			e.Cancel = true;
+			Visible = false;
+		}
 		#endregion
 		#endregion
 	}

@@ -192,7 +192,7 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 
 				if(item != null)
 				{
-					item.SubItems.Add(component.ComponentName);
+					item.SubItems.Add(component.FileName);
 					item.SubItems.Add(component.Version);
 					item.SubItems.Add(component.Description);
 					item.SubItems.Add(component.Author);

@@ -383,9 +383,12 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 				options.LocalPath = this.textBoxLocalPath.Text;
 				options.UseProxy = this.checkBoxUseProxy.Checked;
 				options.ProxyAddress = this.textBoxProxyAddress.Text;
-				// int.Parse throws on empty or non-numeric port text. The exception is only
-				// traced, so the properties after this line keep their previous values.
-				options.ProxyPort = int.Parse(this.textBoxProxyPort.Text);
+				// Port text that is empty or not a number keeps the port as it was.
+				int port;
+				if (int.TryParse(this.textBoxProxyPort.Text, out port))
+				{
+					options.ProxyPort = port;
+				}
 				options.BypassProxyOnLocal = this.checkBoxProxyBypassLocal.Checked;
 				options.ProxyAuthorisation = this.checkBoxProxyAuth.Checked;
 				options.ProxyUser = this.textBoxProxyUser.Text;
@@ -478,11 +481,22 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 		private void checkBoxUseProxy_CheckedChanged(object sender, System.EventArgs e)
 		{
 			this.panelProxy.Enabled = this.checkBoxUseProxy.Checked;
+			// Without a proxy its fields are not required, so their errors go.
+			if (!this.checkBoxUseProxy.Checked)
+			{
+				errorProvider.SetError(this.textBoxProxyAddress, string.Empty);
+				errorProvider.SetError(this.textBoxProxyPort, string.Empty);
+				errorProvider.SetError(this.textBoxProxyUser, string.Empty);
+			}
 		}
 
 		private void checkBoxProxyAuth_CheckedChanged(object sender, System.EventArgs e)
 		{
 			this.panelProxyAuth.Enabled = this.checkBoxProxyAuth.Checked;
+			if (!this.checkBoxProxyAuth.Checked)
+			{
+				errorProvider.SetError(this.textBoxProxyUser, string.Empty);
+			}
 		}
 
 		private void textBoxLocalPath_Validating(object sender, System.ComponentModel.CancelEventArgs e)
