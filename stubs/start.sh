@@ -10,9 +10,9 @@ dotnet build CodeStore.slnx -v q -nologo | grep -E "error|Warn|Elapsed" || true
 host=stubs/VisualStudio/bin/Debug/net48
 addin=$PWD/$host/AddIns
 mkdir -p "$addin" stubs/server/components
-cp 001_Telrivio/bin/Debug/net48/*.dll "$addin/"
+cp Telrivio/bin/Debug/net48/*.dll "$addin/"
 # the components that the catalogue offers, built by this repo
-cp 001_Telrivio/bin/Debug/net48/CodeStore.dll stubs/Office/bin/Debug/net48/office.dll stubs/server/components/
+cp Telrivio/bin/Debug/net48/CodeStore.dll stubs/Office/bin/Debug/net48/office.dll stubs/server/components/
 python3 - <<'PY'
 import zipfile
 with zipfile.ZipFile("stubs/server/components/CollapsibleSplitter.zip", "w") as z:
