@@ -45,8 +45,8 @@ namespace Telrivio.Addins.CodeStore
         private String strFileName;
 		private String strDownloadPath;
 		private System.Windows.Forms.ListView listViewProgress;
-		private System.Windows.Forms.ColumnHeader columnHeader1;
-		private System.Windows.Forms.ColumnHeader columnHeader2;
+		private System.Windows.Forms.ColumnHeader columnHeaderUrl;
+		private System.Windows.Forms.ColumnHeader columnHeaderProgress;
 		private System.Windows.Forms.Button buttonBack;
         private Component[] downloads;
         private EnvDTE._DTE applicationObject;
@@ -139,8 +139,8 @@ namespace Telrivio.Addins.CodeStore
             this.buttonClose = new System.Windows.Forms.Button();
             this.buttonDownload = new System.Windows.Forms.Button();
             this.listViewProgress = new System.Windows.Forms.ListView();
-            this.columnHeader1 = new System.Windows.Forms.ColumnHeader();
-            this.columnHeader2 = new System.Windows.Forms.ColumnHeader();
+            this.columnHeaderUrl = new System.Windows.Forms.ColumnHeader();
+            this.columnHeaderProgress = new System.Windows.Forms.ColumnHeader();
             this.buttonBack = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
@@ -212,8 +212,8 @@ namespace Telrivio.Addins.CodeStore
             this.listViewProgress.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
                 | System.Windows.Forms.AnchorStyles.Right);
             this.listViewProgress.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-                                                                                               this.columnHeader1,
-                                                                                               this.columnHeader2});
+                                                                                               this.columnHeaderUrl,
+                                                                                               this.columnHeaderProgress});
             this.listViewProgress.FullRowSelect = true;
             this.listViewProgress.HideSelection = false;
             this.listViewProgress.Location = new System.Drawing.Point(8, 8);
@@ -223,15 +223,15 @@ namespace Telrivio.Addins.CodeStore
             this.listViewProgress.View = System.Windows.Forms.View.Details;
             this.listViewProgress.Visible = false;
             // 
-            // columnHeader1
+            // columnHeaderUrl
             // 
-            this.columnHeader1.Text = "URL";
-            this.columnHeader1.Width = 395;
+            this.columnHeaderUrl.Text = "URL";
+            this.columnHeaderUrl.Width = 395;
             // 
-            // columnHeader2
+            // columnHeaderProgress
             // 
-            this.columnHeader2.Text = "Progress";
-            this.columnHeader2.Width = 96;
+            this.columnHeaderProgress.Text = "Progress";
+            this.columnHeaderProgress.Width = 96;
             // 
             // buttonBack
             // 

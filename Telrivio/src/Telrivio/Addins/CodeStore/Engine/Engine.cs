@@ -141,20 +141,20 @@ namespace Telrivio.Addins.CodeStore.Engine
 			// the download reports to the thread of the code store window's handle
 			IntPtr handle = this.formCodeStore.Handle;
 			// create progress form
-			UserInterface.FormProgress downloadProgess = new UserInterface.FormProgress();
+			UserInterface.FormProgress downloadProgress = new UserInterface.FormProgress();
 			// set url / local path information
-			downloadProgess.DownloadUrl = url;
-			downloadProgess.LocalPath = destination;
+			downloadProgress.DownloadUrl = url;
+			downloadProgress.LocalPath = destination;
 			// associate UpdateDownloadProgress with Download
-			wd.DownloadProgress += new Telrivio.Net.DownloadProgressEventHandler(downloadProgess.DownloadProgress);
+			wd.DownloadProgress += new Telrivio.Net.DownloadProgressEventHandler(downloadProgress.DownloadProgress);
 			// associate DownloadComplete with Download
-			wd.DownloadComplete += new Telrivio.Net.DownloadCompleteEventHandler(downloadProgess.DownloadComplete);
+			wd.DownloadComplete += new Telrivio.Net.DownloadCompleteEventHandler(downloadProgress.DownloadComplete);
 			// associate XmlDownloadComplete with Download
 			wd.DownloadComplete += new Telrivio.Net.DownloadCompleteEventHandler(this.XmlDownloadComplete);
 			// create a download thread with the download method as the starting point
 			Thread downloadThread = new Thread(new ThreadStart(wd.Download));
 			// show progress form
-			downloadProgess.Show();
+			downloadProgress.Show();
 			// get progress on seperate thread
 			downloadThread.Start();
 		}

@@ -94,13 +94,13 @@ namespace Telrivio.Addins.CodeStore.Engine
 			try
 			{
 				// get path to addin
-				string efn = this.GetAddInPath() + Telrivio.Addins.CodeStore.Engine.Options.FILE_NAME;
+				string optionsFile = this.GetAddInPath() + Telrivio.Addins.CodeStore.Engine.Options.FILE_NAME;
 				// check options file exist, if not we will have default server
-				if(File.Exists(efn) == true)
+				if(File.Exists(optionsFile) == true)
 				{
 					// options exist, load them
 					XmlSerializer serializer = new XmlSerializer(typeof(XmlOptions));
-					FileStream fileReader = new FileStream(efn, System.IO.FileMode.Open );
+					FileStream fileReader = new FileStream(optionsFile, System.IO.FileMode.Open );
 					try
 					{
 						this.options = (XmlOptions)serializer.Deserialize(fileReader);
@@ -125,12 +125,12 @@ namespace Telrivio.Addins.CodeStore.Engine
 			try
 			{
 				// delete options file if it exists and create a new one
-				string efn = this.GetAddInPath() + Telrivio.Addins.CodeStore.Engine.Options.FILE_NAME;
-				StreamWriter sw = File.CreateText(efn);
+				string optionsFile = this.GetAddInPath() + Telrivio.Addins.CodeStore.Engine.Options.FILE_NAME;
+				StreamWriter sw = File.CreateText(optionsFile);
 				sw.Close();
 				// create new serializer and save options to file
 				XmlSerializer serializer = new XmlSerializer(typeof(XmlOptions));
-				TextWriter textWriter = new StreamWriter(efn);
+				TextWriter textWriter = new StreamWriter(optionsFile);
 				try
 				{
 					serializer.Serialize(textWriter, this.options);

@@ -17,8 +17,8 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 		private System.Windows.Forms.Label labelContactLabel;
 		private System.Windows.Forms.LinkLabel linkLabelContact;
 		private System.Windows.Forms.Label labelCreditsLabel;
-		private System.Windows.Forms.Label label1;
-		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.Label labelAuthorLabel;
+		private System.Windows.Forms.Label labelAuthor;
 		private System.Windows.Forms.LinkLabel linkLabelCredits;
 		private System.Windows.Forms.LinkLabel linkLabelSharp;
 		/// <summary> 
@@ -75,8 +75,8 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			this.labelContactLabel = new System.Windows.Forms.Label();
 			this.linkLabelContact = new System.Windows.Forms.LinkLabel();
 			this.labelCreditsLabel = new System.Windows.Forms.Label();
-			this.label1 = new System.Windows.Forms.Label();
-			this.label2 = new System.Windows.Forms.Label();
+			this.labelAuthorLabel = new System.Windows.Forms.Label();
+			this.labelAuthor = new System.Windows.Forms.Label();
 			this.linkLabelCredits = new System.Windows.Forms.LinkLabel();
 			this.linkLabelSharp = new System.Windows.Forms.LinkLabel();
 			this.SuspendLayout();
@@ -186,25 +186,25 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			this.labelCreditsLabel.Text = "Credits:";
 			this.labelCreditsLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			// 
-			// label1
+			// labelAuthorLabel
 			// 
-			this.label1.Location = new System.Drawing.Point(8, 264);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(96, 23);
-			this.label1.TabIndex = 9;
-			this.label1.Text = "Author:";
-			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+			this.labelAuthorLabel.Location = new System.Drawing.Point(8, 264);
+			this.labelAuthorLabel.Name = "labelAuthorLabel";
+			this.labelAuthorLabel.Size = new System.Drawing.Size(96, 23);
+			this.labelAuthorLabel.TabIndex = 9;
+			this.labelAuthorLabel.Text = "Author:";
+			this.labelAuthorLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			// 
-			// label2
+			// labelAuthor
 			// 
-			this.label2.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+			this.labelAuthor.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.label2.Location = new System.Drawing.Point(112, 264);
-			this.label2.Name = "label2";
-			this.label2.Size = new System.Drawing.Size(424, 23);
-			this.label2.TabIndex = 10;
-			this.label2.Text = "Jane Doe - Example Vendor Inc.";
-			this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.labelAuthor.Location = new System.Drawing.Point(112, 264);
+			this.labelAuthor.Name = "labelAuthor";
+			this.labelAuthor.Size = new System.Drawing.Size(424, 23);
+			this.labelAuthor.TabIndex = 10;
+			this.labelAuthor.Text = "Jane Doe - Example Vendor Inc.";
+			this.labelAuthor.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// linkLabelCredits
 			// 
@@ -238,8 +238,8 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			// 
 			this.Controls.Add(this.linkLabelSharp);
 			this.Controls.Add(this.linkLabelCredits);
-			this.Controls.Add(this.label2);
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.labelAuthor);
+			this.Controls.Add(this.labelAuthorLabel);
 			this.Controls.Add(this.labelCreditsLabel);
 			this.Controls.Add(this.linkLabelContact);
 			this.Controls.Add(this.labelContactLabel);

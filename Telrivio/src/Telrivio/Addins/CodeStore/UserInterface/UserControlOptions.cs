@@ -15,7 +15,7 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 	{
 		internal System.Windows.Forms.Button buttonApply;
 		private System.Windows.Forms.GroupBox groupBoxPathsSettings;
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label labelServerUrl;
 		private System.Windows.Forms.TextBox textBoxServerUrl;
 		private System.Windows.Forms.Label labelLocalPath;
 		private System.Windows.Forms.TextBox textBoxLocalPath;
@@ -74,7 +74,7 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			this.textBoxLocalPath = new System.Windows.Forms.TextBox();
 			this.labelLocalPath = new System.Windows.Forms.Label();
 			this.textBoxServerUrl = new System.Windows.Forms.TextBox();
-			this.label1 = new System.Windows.Forms.Label();
+			this.labelServerUrl = new System.Windows.Forms.Label();
 			this.groupBoxProxy = new System.Windows.Forms.GroupBox();
 			this.panelProxy = new System.Windows.Forms.Panel();
 			this.panelProxyAuth = new System.Windows.Forms.Panel();
@@ -106,7 +106,7 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			this.groupBoxPathsSettings.Controls.Add(this.textBoxLocalPath);
 			this.groupBoxPathsSettings.Controls.Add(this.labelLocalPath);
 			this.groupBoxPathsSettings.Controls.Add(this.textBoxServerUrl);
-			this.groupBoxPathsSettings.Controls.Add(this.label1);
+			this.groupBoxPathsSettings.Controls.Add(this.labelServerUrl);
 			this.groupBoxPathsSettings.Location = new System.Drawing.Point(8, 8);
 			this.groupBoxPathsSettings.Name = "groupBoxPathsSettings";
 			this.groupBoxPathsSettings.Size = new System.Drawing.Size(392, 80);
@@ -156,14 +156,14 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			this.textBoxServerUrl.TabIndex = 1;
 			this.textBoxServerUrl.Text = "";
 			// 
-			// label1
+			// labelServerUrl
 			// 
-			this.label1.Location = new System.Drawing.Point(8, 16);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(100, 24);
-			this.label1.TabIndex = 0;
-			this.label1.Text = "&Server URL:";
-			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+			this.labelServerUrl.Location = new System.Drawing.Point(8, 16);
+			this.labelServerUrl.Name = "labelServerUrl";
+			this.labelServerUrl.Size = new System.Drawing.Size(100, 24);
+			this.labelServerUrl.TabIndex = 0;
+			this.labelServerUrl.Text = "&Server URL:";
+			this.labelServerUrl.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			// 
 			// groupBoxProxy
 			// 
