@@ -72,8 +72,7 @@ namespace Telrivio.Addins.CodeStore
 				// Add the Pane in the Toolbox
 				try
 				{
-					// Fixed window GUID used to fetch the Toolbox window from the host.
-					Window window = applicationObject.Windows.Item("{B1E99781-AB81-11D0-B683-00AA00A3EE26}");
+					Window window = applicationObject.Windows.Item(EnvDTE.Constants.vsWindowKindToolbox);
 					ToolBox toolBox = (ToolBox) window.Object;
 					ToolBoxTabs tabs = toolBox.ToolBoxTabs;
 					// Toolbox tab collections are 1-based, so the loop runs from 1 to Count

@@ -354,7 +354,7 @@ namespace Telrivio.Addins.CodeStore
 			
 		    if (this.nDownloads < this.listViewComponents.CheckedItems.Count) 
 		    {
-				this.DownloadComponent(this.listViewComponents.CheckedItems[this.nDownloads].SubItems[1].Text);
+				this.DownloadComponent(this.listViewComponents.CheckedItems[this.nDownloads].SubItems[FILE_NAME].Text);
 			} 
 			else 
 			{

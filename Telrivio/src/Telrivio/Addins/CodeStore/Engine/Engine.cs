@@ -303,19 +303,19 @@ namespace Telrivio.Addins.CodeStore.Engine
 						// define temp component object
 						CodeComponent tmpComponent = new CodeComponent();
 						// set simple data members
-						tmpComponent.Id = Convert.ToInt32(component.ChildNodes[0].InnerText);
-						tmpComponent.Name = component.ChildNodes[1].InnerText;
-						tmpComponent.FileName = component.ChildNodes[2].InnerText;
-						tmpComponent.ComponentName = component.ChildNodes[3].InnerText;
-						tmpComponent.Version = component.ChildNodes[4].InnerText;
-						tmpComponent.Description = component.ChildNodes[5].InnerText;
-						tmpComponent.Author = component.ChildNodes[6].InnerText;
-						tmpComponent.Email = component.ChildNodes[7].InnerText;
-						tmpComponent.DateSubmitted = DateTime.Parse(component.ChildNodes[8].InnerText);
-						tmpComponent.MoreInfo = component.ChildNodes[9].InnerText;
+						tmpComponent.Id = Convert.ToInt32(component.ChildNodes[(int)ComponentItems.Id].InnerText);
+						tmpComponent.Name = component.ChildNodes[(int)ComponentItems.Name].InnerText;
+						tmpComponent.FileName = component.ChildNodes[(int)ComponentItems.FileName].InnerText;
+						tmpComponent.ComponentName = component.ChildNodes[(int)ComponentItems.ComponentName].InnerText;
+						tmpComponent.Version = component.ChildNodes[(int)ComponentItems.Version].InnerText;
+						tmpComponent.Description = component.ChildNodes[(int)ComponentItems.Description].InnerText;
+						tmpComponent.Author = component.ChildNodes[(int)ComponentItems.Author].InnerText;
+						tmpComponent.Email = component.ChildNodes[(int)ComponentItems.Email].InnerText;
+						tmpComponent.DateSubmitted = DateTime.Parse(component.ChildNodes[(int)ComponentItems.DateSubmitted].InnerText);
+						tmpComponent.MoreInfo = component.ChildNodes[(int)ComponentItems.MoreInfo].InnerText;
 						// get UI status
 						int ui = 0;
-						ui = Convert.ToInt32(component.ChildNodes[10].InnerText);
+						ui = Convert.ToInt32(component.ChildNodes[(int)ComponentItems.UI].InnerText);
 						if(ui > 0)
 						{
 							tmpComponent.UI = true;
@@ -326,7 +326,7 @@ namespace Telrivio.Addins.CodeStore.Engine
 						}
 						// get zipped status
 						int zipped = 0;
-						zipped = Convert.ToInt32(component.ChildNodes[11].InnerText);
+						zipped = Convert.ToInt32(component.ChildNodes[(int)ComponentItems.Zipped].InnerText);
 						if(zipped > 0)
 						{
 							tmpComponent.Zipped = true;
