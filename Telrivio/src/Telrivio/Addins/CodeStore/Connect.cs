@@ -289,8 +289,7 @@ namespace Telrivio.Addins.CodeStore
 							return;
 						}
 					}
-					Project project = null;
-					project = this.applicationObject.Solution.Projects.Item(selectedProject);
+					Project project = this.applicationObject.Solution.Projects.Item(selectedProject);
 					if(project != null)
 					{
 						// Managed VB/C# projects expose VSProject; C++ projects expose VCProject

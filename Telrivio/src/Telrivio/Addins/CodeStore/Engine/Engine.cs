@@ -314,8 +314,7 @@ namespace Telrivio.Addins.CodeStore.Engine
 						tmpComponent.DateSubmitted = DateTime.Parse(component.ChildNodes[(int)ComponentItems.DateSubmitted].InnerText);
 						tmpComponent.MoreInfo = component.ChildNodes[(int)ComponentItems.MoreInfo].InnerText;
 						// get UI status
-						int ui = 0;
-						ui = Convert.ToInt32(component.ChildNodes[(int)ComponentItems.UI].InnerText);
+						int ui = Convert.ToInt32(component.ChildNodes[(int)ComponentItems.UI].InnerText);
 						if(ui > 0)
 						{
 							tmpComponent.UI = true;
@@ -325,8 +324,7 @@ namespace Telrivio.Addins.CodeStore.Engine
 							tmpComponent.UI = false; 
 						}
 						// get zipped status
-						int zipped = 0;
-						zipped = Convert.ToInt32(component.ChildNodes[(int)ComponentItems.Zipped].InnerText);
+						int zipped = Convert.ToInt32(component.ChildNodes[(int)ComponentItems.Zipped].InnerText);
 						if(zipped > 0)
 						{
 							tmpComponent.Zipped = true;

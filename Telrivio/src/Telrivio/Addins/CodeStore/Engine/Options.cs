@@ -94,7 +94,7 @@ namespace Telrivio.Addins.CodeStore.Engine
 			try
 			{
 				// get path to addin
-				string optionsFile = this.GetAddInPath() + Telrivio.Addins.CodeStore.Engine.Options.FILE_NAME;
+				string optionsFile = this.GetAddInPath() + FILE_NAME;
 				// check options file exist, if not we will have default server
 				if(File.Exists(optionsFile) == true)
 				{
@@ -125,7 +125,7 @@ namespace Telrivio.Addins.CodeStore.Engine
 			try
 			{
 				// delete options file if it exists and create a new one
-				string optionsFile = this.GetAddInPath() + Telrivio.Addins.CodeStore.Engine.Options.FILE_NAME;
+				string optionsFile = this.GetAddInPath() + FILE_NAME;
 				StreamWriter sw = File.CreateText(optionsFile);
 				sw.Close();
 				// create new serializer and save options to file
@@ -154,8 +154,7 @@ namespace Telrivio.Addins.CodeStore.Engine
 		internal string GetAddInPath()
 		{
 			// get code base path
-			string path = string.Empty;
-			path = this.GetType().Assembly.CodeBase;
+			string path = this.GetType().Assembly.CodeBase;
 			// the local folder of the code base, rooted and in its own case, with a back slash
 			path = Path.GetDirectoryName(new Uri(path).LocalPath) + "\\";
 			return(path);

@@ -251,7 +251,7 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 			this.collapsibleSplitter.ExpandParentForm = false;
 			this.collapsibleSplitter.Location = new System.Drawing.Point(200, 0);
 			this.collapsibleSplitter.Name = "collapsibleSplitter";
-			this.collapsibleSplitter.ParentForm = (System.Windows.Forms.Form)null;
+			this.collapsibleSplitter.ParentForm = null;
 			this.collapsibleSplitter.Size = new System.Drawing.Size(8, 388);
 			this.collapsibleSplitter.TabIndex = 1;
 			this.collapsibleSplitter.TabStop = false;

@@ -416,7 +416,7 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 				this.HasErrors(control, ref errors);
 			}
 
-            return (errors.Length == 0 ? false : true);		
+            return errors.Length > 0;
 		}
 
 		/// <summary>
@@ -424,8 +424,7 @@ namespace Telrivio.Addins.CodeStore.UserInterface
 		/// </summary>
 		internal string GetAddInPath()
 		{
-			string path = string.Empty;
-			path = this.GetType().Assembly.CodeBase;
+			string path = this.GetType().Assembly.CodeBase;
 			path = path.ToLower();
 			// The folder with a trailing backslash, as Options.GetAddInPath gives it, lower-cased
 			// to compare with the lower-cased text box.
